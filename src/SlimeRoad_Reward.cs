@@ -1,0 +1,25 @@
+using UnityEngine;
+
+public class SlimeRoad_Reward : MonoBehaviour
+{
+    public UILabel rewardLabel_streak;
+    public UILabel rewardLabel_value;
+
+    public void ChangeText(string labelStreak, string labelValue)
+    {
+        rewardLabel_streak.text = labelStreak;
+        rewardLabel_value.text = labelValue;
+    }
+
+    public void ChangeColor(Color _clr)
+    {
+    }
+
+    /// <summary>
+    /// Intended as the end callback of the label tween; the object is destroyed when it finishes.
+    /// </summary>
+    public void EndTween()
+    {
+        Destroy(gameObject);
+    }
+}
