@@ -64,7 +64,7 @@ public class HG_SelectItem : MonoBehaviour
 			case HG_SelectItem_LockType.LevelReached :
 				// Unlocked once the level reaches unlockValue, e.g. unlockValue 5 unlocks at level
 				// 5 and above.
-				if (HelixGame.Instance.currentLevel >= unlockValue)
+				if (SlimeRoad_Controller.Instance.currentLevel >= unlockValue)
 				{
 					return false;
 				}

@@ -289,6 +289,8 @@ public class SlimeRoad_Ball : MonoBehaviour
 
 					// Vibration
 					Vibration.Vibrate (timeVibrationMS);
+
+					InstantiateBlot ();
 				}
 			}
 
@@ -386,6 +388,7 @@ public class SlimeRoad_Ball : MonoBehaviour
 	public void ParticleFlySetActive (bool _active)
 	{
 		isParticleFly = _active;
+		SlimeRoad_ParticleFly.Instance.ParticleFlySetActive (_active, false);
 	}
 
 

@@ -65,6 +65,8 @@ public class SlimeRoad_ColorSettings : MonoBehaviour
 		jumper [0].color = SlimeRoad_RoadGenerator.Instance.mats [0].GetColor ("_EmissionColor");
 		jumper [1].color = Color.white;
 
+		SlimeRoad_Ball.Instance.SetColor (currentColorSettings.ballColor);
+
 		SlimeRoad_Controller.Instance.labelCurLevel.transform.parent.GetComponent<UI2DSprite> ().color = currentColorSettings.road [1];
 		SlimeRoad_Controller.Instance.labelNextLevel.transform.parent.GetComponent<UI2DSprite> ().color = currentColorSettings.ballColor;
 		if (SlimeRoad_Controller.Instance.progressSlider != null)

@@ -1,8 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.UI;
-using UnityEngine.Advertisements;
 
 #pragma warning disable 0109
 #pragma warning disable 0219
@@ -619,9 +617,9 @@ public class SlimeRoad_Controller : MonoBehaviour
   {
     GameObject obj = null;
 
-    // Only Normal and Crystal rings create a particle. Any other type leaves obj null, and the
+    // Only Slime and Crystal rings create a particle. Any other type leaves obj null, and the
     // position line that follows dereferences it.
-    if(_ring.type == SlimeRoad_Ring_Type.Normal) //SlimeRoad_Controller::304
+    if(_ring.type == SlimeRoad_Ring_Type.Slime) //SlimeRoad_Controller::304
     {
       obj = Instantiate(particleRingTakePrefab); //SlimeRoad_Controller::305
       soundTake.Play(); //SlimeRoad_Controller::306

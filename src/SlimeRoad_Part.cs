@@ -66,7 +66,7 @@ public class SlimeRoad_Part : MonoBehaviour
         // the tween.
         if(SlimeRoad_Controller.Instance.state == SlimeRoad_Controller_State.S3_Fly) //SlimeRoad_Part::27
         {
-          if(ring.type == SlimeRoad_Ring_Type.Normal) //SlimeRoad_Part::28
+          if(ring.type == SlimeRoad_Ring_Type.Slime) //SlimeRoad_Part::28
           {
             ring.BreakRing2(0.5f);                //SlimeRoad_Part::29
           } //SlimeRoad_Part::30

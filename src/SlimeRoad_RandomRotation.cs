@@ -19,8 +19,8 @@ public class SlimeRoad_RandomRotation : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        // In Finish state the spin stops each frame instead of getting new random torque.
-        if (slimeRoad_Controller.state != SlimeRoad_State.Finish)
+        // In the end state the spin stops each frame instead of getting new random torque.
+        if (slimeRoad_Controller.state != SlimeRoad_Controller_State.S6_End)
         {
             if (!isCustomRotation)
                 rb.AddRelativeTorque(Random.insideUnitSphere * 5);

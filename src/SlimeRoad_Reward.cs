@@ -13,6 +13,8 @@ public class SlimeRoad_Reward : MonoBehaviour
 
     public void ChangeColor(Color _clr)
     {
+        rewardLabel_streak.color = _clr;
+        rewardLabel_value.color = _clr;
     }
 
     /// <summary>

@@ -124,13 +124,13 @@ public class SlimeRoad_RoadGenerator : MonoBehaviour
 
         if (type == SlimeRoad_RoadGenerator_Type.FlyParts)
         {
-            // tempIntForCrystal is set to 3, 4 or 5 for fly roads and is not read anywhere else.
+            // tempIntForCrystal is set to 3, 4 or 5 for fly roads; the fly part at that index gets the crystal.
             tempIntForCrystal = Random.Range(3, 6);
         }
 
         for (int i = 0; i < roadPathVectors.Length; i++)
         {
-            if(type == SlimeRoad_RoadGenerator_Type.MeshRoad)
+            if(type == SlimeRoad_RoadGenerator_Type.BasicParts)
                 GenerateMesh(roadPathVectors[i]);
 
             if (type == SlimeRoad_RoadGenerator_Type.FlyParts)
@@ -329,7 +329,7 @@ public class SlimeRoad_RoadGenerator : MonoBehaviour
             {            
                 if (p.isRing || p.isCoin)
                 {
-                    go.GetComponent<SlimeRoad_Part>().SetRing(go2.GetComponent<SlimeRoad_Ring>(), SlimeRoad_Ring_Type.Slime, curRingReveal, p.placement, p.isMoving, p.moveRight, p.ringSpeed);
+                    go.GetComponent<SlimeRoad_Part>().SetRing(go2.GetComponent<SlimeRoad_Ring>(), countGeneratedParts == tempIntForCrystal ? SlimeRoad_Ring_Type.Crystal : SlimeRoad_Ring_Type.Slime, curRingReveal, p.placement, p.isMoving, p.moveRight, p.ringSpeed);
                 }
             }
 

@@ -40,7 +40,7 @@ public class SlimeRoad_SelectItem : MonoBehaviour
 			case SlimeRoad_SelectItem_LockType.LevelReached :
 				// Locked while currentLevel is below unlockValue; the int level is compared as a
 				// float.
-				if (HelixGame.Instance.currentLevel >= unlockValue)
+				if (SlimeRoad_Controller.Instance.currentLevel >= unlockValue)
 				{
 					return false;
 				}
