@@ -164,8 +164,13 @@ namespace UnityEngine
             MethodInfo m = FindMethod(GetType(), name);
             if (m == null) return false;
             object r;
+            // As in Unity, a script's exception is logged and the frame goes on.
             try { r = m.Invoke(this, m.GetParameters().Length == 0 ? null : args); }
-            catch (TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); throw; }
+            catch (TargetInvocationException e)
+            {
+                Debug.LogError(e.InnerException.GetType().Name + ": " + e.InnerException.Message + " in " + GetType().Name + "." + name);
+                return true;
+            }
             if (r is IEnumerator routine) StartCoroutine(routine);
             return true;
         }
