@@ -132,6 +132,7 @@ public static class GameScene
         ring.to_crystal = Make("Crystal", ring.takeObjects.transform);
         ring.to_crystal.AddComponent<Rigidbody>().useGravity = false;
         ring.to_crystal.AddComponent<SlimeRoad_RandomRotation>();
+        ring.to_crystal.SetActive(false);
         ring.reveal = Tween<TweenScale>(ring.takeObjects, 0.3f);
         ring.reveal.from = Vector3.zero;
         GameObject pieces = Make("Pieces", go.transform);

@@ -19,8 +19,7 @@ namespace UnityEngine
         // Forgets every object and saved value, so a test starts from nothing.
         public static void Reset()
         {
-            foreach (GameObject g in objects) g.destroyed = true;
-            objects.Clear();
+            foreach (GameObject g in objects.ToArray()) MarkDestroyed(g);
             coroutines.Clear();
             destroys.Clear();
             touching.Clear();
