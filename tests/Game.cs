@@ -40,5 +40,5 @@ public class Game
     public bool Said(string line) => Printed.Contains(line);
 
     // Steers by a drag of `by` of the screen's width, from its middle.
-    public Game Drag(float by) => Do("touch 0.5", "wait 0.05", "touch " + (0.5f + by).ToString(System.Globalization.CultureInfo.InvariantCulture), "wait 0.05", "release");
+    public Game Drag(float by) => Do("touch 0.5", "wait 0.05", "touch " + (0.5f + by).ToString(System.Globalization.CultureInfo.InvariantCulture), "wait 0.05", "release", "wait 0.02");
 }
