@@ -58,7 +58,7 @@ public class EventDelegate
 
 public abstract class UITweener : MonoBehaviour
 {
-    public enum Style { Once, Loop, PingPong }
+    public enum Style { Once, PingPong }
 
     public Style style = Style.Once;
     public float delay;
@@ -69,8 +69,6 @@ public abstract class UITweener : MonoBehaviour
     float waitLeft;
     bool begun;
     int direction = 1;
-
-    public float tweenFactor => factor;
 
     public void ResetToBeginning()
     {
@@ -108,7 +106,6 @@ public abstract class UITweener : MonoBehaviour
             foreach (EventDelegate d in onFinished.ToArray()) d.Execute();
             return;
         }
-        if (style == Style.Loop && factor > 1f) factor -= 1f;
         if (style == Style.PingPong && (factor > 1f || factor < 0f))
         {
             factor = Mathf.Clamp01(factor);

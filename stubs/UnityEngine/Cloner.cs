@@ -50,7 +50,7 @@ namespace UnityEngine
         {
             for (Type t = from.GetType(); t != null && t != typeof(Component) && t != typeof(object); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (!f.IsNotSerialized && !f.IsInitOnly)
+                    if (!f.IsDefined(typeof(NonSerializedAttribute)) && !f.IsInitOnly)
                         f.SetValue(to, CopyValue(f.GetValue(from), map));
         }
 

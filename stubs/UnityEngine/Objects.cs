@@ -130,7 +130,6 @@ namespace UnityEngine
         }
 
         [NonSerialized] internal bool awoken;
-        public bool isActiveAndEnabled => enabled && gameObject.activeInHierarchy;
     }
 
     public class Coroutine

@@ -65,7 +65,6 @@ namespace UnityEngine
     {
         public Vector3 point, normal;
         public float distance;
-        public Collider collider;
     }
 
     public struct LayerMask
@@ -87,7 +86,7 @@ namespace UnityEngine
                 if (Hit(ray, c.bounds, out float d, out Vector3 normal) && d <= maxDistance && (!found || d < hitInfo.distance))
                 {
                     found = true;
-                    hitInfo = new RaycastHit { distance = d, point = ray.origin + ray.direction * d, normal = normal, collider = c };
+                    hitInfo = new RaycastHit { distance = d, point = ray.origin + ray.direction * d, normal = normal };
                 }
             }
             return found;
