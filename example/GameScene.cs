@@ -42,6 +42,9 @@ public static class GameScene
         SlimeRoad_ColorSettings colors = BuildColorSettings(generator);
         SlimeRoad_MaterialEmission emission = Make("MaterialEmission").AddComponent<SlimeRoad_MaterialEmission>();
         emission.materials = generator.mats;
+        // Saved road materials hold the first road's neon emission, the pulse's base colours.
+        for (int i = 0; i < generator.mats.Length; i++)
+            generator.mats[i].CopyPropertiesFromMaterial(colors.roadMaterialsNeon[0].materials[i]);
         emission.SetColorsFromMaterials();
         Make("TweenTimeScale").AddComponent<SlimeRoad_TweenTimeScale>();
         SlimeRoad_ParticleFly trail = Make("FlyTrail").AddComponent<SlimeRoad_ParticleFly>();

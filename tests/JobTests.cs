@@ -194,9 +194,15 @@ public class JobTests
             Assert.Equal(settings.currentColorSettings.ballColor, C.labelNextLevel.transform.parent.GetComponent<UI2DSprite>().color);
         }
         Material road = SlimeRoad_RoadGenerator.Instance.mats[0];
+        SlimeRoad_MaterialEmission emission = SlimeRoad_MaterialEmission.Instance;
         Color before = road.GetColor("_EmissionColor");
         Host.Execute("wait 0.2");
-        Assert.NotEqual(before, road.GetColor("_EmissionColor"));
+        Color start = emission.startColor[0], now = road.GetColor("_EmissionColor");
+        Assert.NotEqual(before, now);
+        Assert.NotEqual(Color.black, start);
+        float pulse = now.b / start.b;
+        Assert.InRange(pulse, emission.minValue, emission.maxValue);
+        Assert.Equal(start * pulse, now);
     }
 
     [Fact]
