@@ -374,11 +374,11 @@ public class SlimeRoad_Controller : MonoBehaviour
       gameOverWindowWin.SetActive(true); //SlimeRoad_Controller::177
       if(LanguageTexts.Instance != null)
       {
-          winLabel.text = LanguageTexts.Instance.GetText("LevelPassed_01") + "  " + (configNum+1) + "  " + LanguageTexts.Instance.GetText("LevelPassed_02"); //SlimeRoad_Controller::178
+          winLabel.text = LanguageTexts.Instance.GetText("LevelPassed_01") + "  " + currentLevel + "  " + LanguageTexts.Instance.GetText("LevelPassed_02"); //SlimeRoad_Controller::178
       }
       else
       {
-          winLabel.text = "Level   " + (configNum + 1) + "   Completed";  
+          winLabel.text = "Level   " + currentLevel + "   Completed";  
       }
       yourResult.text = "Your result: " + result + "/" + totalResult; //SlimeRoad_Controller::179
       winTweenPos.ResetToBeginning();             //SlimeRoad_Controller::180

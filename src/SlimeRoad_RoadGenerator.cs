@@ -160,7 +160,7 @@ public class SlimeRoad_RoadGenerator : MonoBehaviour
         }
         go.transform.localPosition = endPosition;
         go.transform.LookAt(go.transform.position + vec);
-        go.transform.Rotate(go.transform.forward, endRotationZ, Space.Self);
+        go.transform.Rotate(Vector3.forward, endRotationZ, Space.Self);
 
         vertices = go.GetComponent<SlimeRoad_Part>().mf.mesh.vertices;
         for (int j = 0; j < go.GetComponent<SlimeRoad_Part>().verticesInfo.Count; j++)
@@ -319,17 +319,22 @@ public class SlimeRoad_RoadGenerator : MonoBehaviour
             }
 
 
-            // A pickup is still instantiated for the last fly part but is never attached to it,
-            // while the reveal delay keeps advancing.
+            // A pickup that no part takes (the last fly part, or a platform with nothing set) is
+            // destroyed, while the reveal delay keeps advancing.
             if (countGeneratedParts + 1 == countNeedGenerateParts)
             {                
                 // last fly part
+                Destroy(go2);
             } 
             else
             {            
                 if (p.isRing || p.isCoin)
                 {
                     go.GetComponent<SlimeRoad_Part>().SetRing(go2.GetComponent<SlimeRoad_Ring>(), countGeneratedParts == tempIntForCrystal ? SlimeRoad_Ring_Type.Crystal : SlimeRoad_Ring_Type.Slime, curRingReveal, p.placement, p.isMoving, p.moveRight, p.ringSpeed);
+                }
+                else
+                {
+                    Destroy(go2);
                 }
             }
 

@@ -90,6 +90,7 @@ public class JobTests
         Assert.True(g.Said("sound: startFly"));
         Assert.Contains(Game.All<Transform>(), t => t.gameObject.name == "TrailBit(Clone)" && t.position.y < 50);
         Assert.Contains(Game.All<SlimeRoad_Ring>(), r => r.type == SlimeRoad_Ring_Type.Crystal);
+        Assert.All(Game.All<SlimeRoad_Ring>(), r => Assert.NotNull(r.transform.parent));
 
         g.Do("wait 2.6");
         Assert.Equal(1, Pet.CustomCurrencyData.Instance.customCurrency);
