@@ -147,7 +147,7 @@ public class SlimeRoad_Controller : MonoBehaviour
       // Progress is the clamped score as a fraction of all platforms in the config, so 30 of 120
       // platforms gives 0.25. If scoreToEndLevel is 0 the division yields NaN, and the clamp to 0
       // leaves nothing to guard it.
-      SetProgressBarValue((float)__currentScore / (float)scoreToEndLevel);  //SlimeRoad_Controller::79
+      SetProgressBarValue((float)__currentScore / scoreToEndLevel);  //SlimeRoad_Controller::79
     }
   }
   #endregion
@@ -452,7 +452,7 @@ public class SlimeRoad_Controller : MonoBehaviour
     }
     if (difficulty == 2)
     {
-        _money = (int)(result * 2);
+        _money = result * 2;
     }
     // GameOver(true) runs LevelUp, so the level has already advanced when the reward is shown.
     GameOver(true); //SlimeRoad_Controller::211
@@ -687,14 +687,14 @@ public class SlimeRoad_Controller : MonoBehaviour
     GameObject obj = Instantiate(rewardPrefab, rewardsParent); //SlimeRoad_Controller::329
     SlimeRoad_Streak streak = GetStreak();            //SlimeRoad_Controller::330
     // Each reward pays a flat 1. The streak only decides the label shown.
-    float money = 1f;                                 //SlimeRoad_Controller::331
+    int money = 1;                                    //SlimeRoad_Controller::331
 
     if(RewardedVideoController.Instance != null)      //SlimeRoad_Controller::332
     {
-      RewardedVideoController.Instance.AddCurrency((int)money, true); //SlimeRoad_Controller::333
+      RewardedVideoController.Instance.AddCurrency(money, true); //SlimeRoad_Controller::333
     }
 
-    obj.GetComponent<SlimeRoad_Reward>().ChangeText(streak.textStreak, "+"+(int)money); //SlimeRoad_Controller::334
+    obj.GetComponent<SlimeRoad_Reward>().ChangeText(streak.textStreak, "+"+money); //SlimeRoad_Controller::334
     obj.GetComponent<SlimeRoad_Reward>().ChangeColor(ball.mr.sharedMaterial.color); //SlimeRoad_Controller::335
   }
   /// <summary>

@@ -83,7 +83,7 @@ public class SlimeRoad_ParticleFly : MonoBehaviour
             // steps, or 11 objects including both ends.
             tempInt = (int)(tempFloat * countPerDistane);
             if (tempInt != 0)
-                tempVec = (curPos - oldPos) / (float)tempInt;
+                tempVec = (curPos - oldPos) / tempInt;
             else
                 tempVec = Vector3.zero;
 
