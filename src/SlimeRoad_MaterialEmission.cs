@@ -18,7 +18,6 @@ public class SlimeRoad_MaterialEmission : MonoBehaviour
     public float maxValue = 1;
 
     bool isUp;
-    Color tempColor;
 
     private void Awake()
     {
@@ -84,8 +83,7 @@ public class SlimeRoad_MaterialEmission : MonoBehaviour
         {
             if (materials[i].HasProperty("_EmissionColor"))
             {
-                tempColor = startColor[i] * value;       
-                materials[i].SetColor("_EmissionColor", tempColor);
+                materials[i].SetColor("_EmissionColor", startColor[i] * value);
             }
         }
     }

@@ -67,7 +67,6 @@ public class SlimeRoad_ParticleFly : MonoBehaviour
         ballTr = ball.transform;
     }
 
-    Vector3 tempVec1 = Vector3.zero;
     float tempFloat;
     float tempFloat2;
     // Update is called once per frame
@@ -94,11 +93,7 @@ public class SlimeRoad_ParticleFly : MonoBehaviour
                 enabledObjs[current] = true;
                 scalesObjs[current] = startSize;
 
-                tempVec1.x = oldPos.x + tempVec.x * i; 
-                tempVec1.y = oldPos.y + tempVec.y * i;
-                tempVec1.z = oldPos.z + tempVec.z * i;
-                 
-                objs[current].position = tempVec1;
+                objs[current].position = oldPos + tempVec * i;
 
                 current++;
                 if (current >= max)

@@ -10,8 +10,6 @@ public class SlimeRoad_Target : MonoBehaviour
     public TweenPosition tweenPos;
     public Transform blot;
 
-    float tempFloat;
-
     public Material colorMaterial;
 
     public SlimeRoad_Target_Reward[] rewardInfos;
