@@ -198,7 +198,7 @@ public class SlimeRoad_Ball : MonoBehaviour
 
 		// Lerp factor of deltaTime gives a slow rotation catch-up of about 1/60 per frame at 60
 		// fps.
-		ballCamera.transform.rotation = Quaternion.Lerp (ballCamera.transform.rotation, ballCameraTargetPosition.rotation, 1 * Time.deltaTime);
+		ballCamera.transform.rotation = Quaternion.Lerp (ballCamera.transform.rotation, ballCameraTargetPosition.rotation, Time.deltaTime);
 		// Pitch is pinned at 17 degrees whatever the lerp produced.
 		ballCamera.transform.rotation = Quaternion.Euler (17, ballCamera.transform.rotation.eulerAngles.y, ballCamera.transform.rotation.eulerAngles.z);
 

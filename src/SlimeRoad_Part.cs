@@ -151,8 +151,8 @@ public class SlimeRoad_Part : MonoBehaviour
     moveValue = place;          //SlimeRoad_Part::69
     ring.transform.localPosition += Vector3.right * moveValue * moveMaxValue; //SlimeRoad_Part::70
 
-    isMoveRing = Random.Range(0, 3) == 0 ? true : false; //SlimeRoad_Part::71
-    moveDirRight = Random.Range(0, 2) == 0 ? true : false; //SlimeRoad_Part::72
+    isMoveRing = Random.Range(0, 3) == 0; //SlimeRoad_Part::71
+    moveDirRight = Random.Range(0, 2) == 0; //SlimeRoad_Part::72
     // The random rolls above are overridden by the arguments. These values are the ones that take
     // effect.
     isMoveRing = isMoving;

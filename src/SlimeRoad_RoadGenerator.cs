@@ -298,7 +298,7 @@ public class SlimeRoad_RoadGenerator : MonoBehaviour
         go = Instantiate(flyPartPrefab, partsParent);
         go.transform.localPosition = endPosition;
         // Fly parts ignore vec and always step one unit straight forward along z.
-        endPosition += Vector3.forward * 1;
+        endPosition += Vector3.forward;
 
         go.GetComponent<SlimeRoad_Part>().partSpeedProgress = levelConfig.speedAir;
 
@@ -384,13 +384,10 @@ public class SlimeRoad_RoadGenerator : MonoBehaviour
         {
             if (forDelete[i] != null)
             {
-                if (forDelete[i] != null)
-                {
-                    if (isImmediately)
-                        Destroy(forDelete[i].gameObject, 0.01f);
-                    else
-                        Destroy(forDelete[i].gameObject, 2f + Random.Range(-0.3f, 0.3f));
-                }
+                if (isImmediately)
+                    Destroy(forDelete[i].gameObject, 0.01f);
+                else
+                    Destroy(forDelete[i].gameObject, 2f + Random.Range(-0.3f, 0.3f));
             }
         }
         forDelete.Clear();
