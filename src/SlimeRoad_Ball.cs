@@ -171,11 +171,6 @@ public class SlimeRoad_Ball : MonoBehaviour
 			// Next part
 			NextPart (SlimeRoad_Controller.Instance.BallNeedNextPart (curPart));
 		}
-
-		// Parcticle Hit
-		if (isParticleFly)
-		{
-		}
 	}
 
 

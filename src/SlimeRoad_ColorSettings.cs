@@ -69,9 +69,6 @@ public class SlimeRoad_ColorSettings : MonoBehaviour
 
 		SlimeRoad_Controller.Instance.labelCurLevel.transform.parent.GetComponent<UI2DSprite> ().color = currentColorSettings.road [1];
 		SlimeRoad_Controller.Instance.labelNextLevel.transform.parent.GetComponent<UI2DSprite> ().color = currentColorSettings.ballColor;
-		if (SlimeRoad_Controller.Instance.progressSlider != null)
-		{
-		}
 	}
 
 
