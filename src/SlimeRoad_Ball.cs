@@ -442,7 +442,6 @@ public class SlimeRoad_Ball : MonoBehaviour
 			// Lifted 0.005 so the blot does not flicker against the road surface.
 			go.transform.position = hit.point + Vector3.up * 0.005f;
 			go.transform.LookAt (go.transform.position + (hit.normal).normalized);
-			// Blots are also tracked so DestroyBlots can clear them when a run restarts.
 			go.transform.localScale = Vector3.one * 0.2f;
 
 			go.GetComponent<Blot> ().ChangeColor (mr.sharedMaterial.color);
@@ -450,6 +449,7 @@ public class SlimeRoad_Ball : MonoBehaviour
 			// When the road is clean, will be destroyed. Why do it yourself?
 			go.GetComponent<Blot> ().timeDestroy = 3;
 
+			// Blots are also tracked so DestroyBlots can clear them when a run restarts.
 			blots.Add (go);
 		}
 	}
