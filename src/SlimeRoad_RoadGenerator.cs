@@ -124,8 +124,8 @@ public class SlimeRoad_RoadGenerator : MonoBehaviour
 
         if (type == SlimeRoad_RoadGenerator_Type.FlyParts)
         {
-            // tempIntForCrystal is set to 3, 4 or 5 for fly roads; the fly part at that index gets the crystal.
-            tempIntForCrystal = Random.Range(3, 6);
+            // crystalPartIndex is set to 3, 4 or 5 for fly roads; the fly part at that index gets the crystal.
+            crystalPartIndex = Random.Range(3, 6);
         }
 
         for (int i = 0; i < roadPathVectors.Length; i++)
@@ -289,7 +289,7 @@ public class SlimeRoad_RoadGenerator : MonoBehaviour
     }
 
     // --- FLY LINE ---
-    int tempIntForCrystal = 0;
+    int crystalPartIndex = 0;
 
     // generate fly part
     void GenerateFlyPart(Vector3 vec)
@@ -330,7 +330,7 @@ public class SlimeRoad_RoadGenerator : MonoBehaviour
             {            
                 if (p.isRing || p.isCoin)
                 {
-                    go.GetComponent<SlimeRoad_Part>().SetRing(go2.GetComponent<SlimeRoad_Ring>(), countGeneratedParts == tempIntForCrystal ? SlimeRoad_Ring_Type.Crystal : SlimeRoad_Ring_Type.Slime, curRingReveal, p.placement, p.isMoving, p.moveRight, p.ringSpeed);
+                    go.GetComponent<SlimeRoad_Part>().SetRing(go2.GetComponent<SlimeRoad_Ring>(), countGeneratedParts == crystalPartIndex ? SlimeRoad_Ring_Type.Crystal : SlimeRoad_Ring_Type.Slime, curRingReveal, p.placement, p.isMoving, p.moveRight, p.ringSpeed);
                 }
                 else
                 {
