@@ -60,7 +60,7 @@ public class SlimeRoad_Ball : MonoBehaviour
 
 	SlimeRoad_Controller slimeRoad_Controller;
 
-	private Vector3 tempVec;
+	private Vector3 cameraStep;
 
 	private RaycastHit hit;
 	private Ray ray;
@@ -198,10 +198,10 @@ public class SlimeRoad_Ball : MonoBehaviour
 		ballCamera.transform.rotation = Quaternion.Euler (17, ballCamera.transform.rotation.eulerAngles.y, ballCamera.transform.rotation.eulerAngles.z);
 
 		// Each axis closes the same fraction of the gap per second, set by cameraFollowSpeeds.
-		tempVec.x = (ballCameraTargetPosition.position.x - ballCamera.transform.position.x) * Time.deltaTime * cameraFollowSpeeds.x;
-		tempVec.y = (ballCameraTargetPosition.position.y - ballCamera.transform.position.y) * Time.deltaTime * cameraFollowSpeeds.y;
-		tempVec.z = (ballCameraTargetPosition.position.z - ballCamera.transform.position.z) * Time.deltaTime * cameraFollowSpeeds.z;
-		ballCamera.transform.position += tempVec;
+		cameraStep.x = (ballCameraTargetPosition.position.x - ballCamera.transform.position.x) * Time.deltaTime * cameraFollowSpeeds.x;
+		cameraStep.y = (ballCameraTargetPosition.position.y - ballCamera.transform.position.y) * Time.deltaTime * cameraFollowSpeeds.y;
+		cameraStep.z = (ballCameraTargetPosition.position.z - ballCamera.transform.position.z) * Time.deltaTime * cameraFollowSpeeds.z;
+		ballCamera.transform.position += cameraStep;
 	}
 
 

@@ -84,7 +84,7 @@ public class SlimeRoad_Controller : MonoBehaviour
   private SlimeRoad_RoadGenerator roadGenerator; //SlimeRoad_Controller::45
   private SlimeRoad_ColorSettings colorSettings; //SlimeRoad_Controller::46
   private SlimeRoad_Ball ball;                 //SlimeRoad_Controller::47
-  private float tempFloat;                     //SlimeRoad_Controller::48
+  private float sideStep;                      //SlimeRoad_Controller::48
 
   [Header("Sounds")]
   public AudioSource soundWin;                 //SlimeRoad_Controller::49
@@ -202,11 +202,11 @@ public class SlimeRoad_Controller : MonoBehaviour
     if(oldPosX != 0) //SlimeRoad_Controller::99
     {
       // Unscaled delta time keeps steering responsive while the time scale is slowed by a tween.
-      tempFloat = (mousePosX - oldPosX) * rotateSpeed * Time.unscaledDeltaTime; //SlimeRoad_Controller::100
+      sideStep = (mousePosX - oldPosX) * rotateSpeed * Time.unscaledDeltaTime; //SlimeRoad_Controller::100
       // The per-frame step is capped at maxRotateSpeed times delta, so a fast flick cannot jump
       // the ball across the road.
-      tempFloat = Mathf.Clamp(tempFloat, -maxRotateSpeed * Time.unscaledDeltaTime, maxRotateSpeed* Time.unscaledDeltaTime); //SlimeRoad_Controller::101
-      SideMove(tempFloat); //SlimeRoad_Controller::102
+      sideStep = Mathf.Clamp(sideStep, -maxRotateSpeed * Time.unscaledDeltaTime, maxRotateSpeed* Time.unscaledDeltaTime); //SlimeRoad_Controller::101
+      SideMove(sideStep); //SlimeRoad_Controller::102
     }
     oldPosX = mousePosX; //SlimeRoad_Controller::103
   }

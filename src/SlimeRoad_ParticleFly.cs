@@ -39,7 +39,7 @@ public class SlimeRoad_ParticleFly : MonoBehaviour
     Vector3 curPos;
     Vector3 tempVec;
 
-    int tempInt;
+    int stepCount;
 
     private void Awake()
     {
@@ -68,7 +68,7 @@ public class SlimeRoad_ParticleFly : MonoBehaviour
     }
 
     float tempFloat;
-    float tempFloat2;
+    float swayPhase;
     // Update is called once per frame
     void LateUpdate()
     {
@@ -80,15 +80,15 @@ public class SlimeRoad_ParticleFly : MonoBehaviour
 
             // Spawns countPerDistane objects per unit of travel; e.g. 0.05 moved at 200 gives 10
             // steps, or 11 objects including both ends.
-            tempInt = (int)(tempFloat * countPerDistane);
-            if (tempInt != 0)
-                tempVec = (curPos - oldPos) / tempInt;
+            stepCount = (int)(tempFloat * countPerDistane);
+            if (stepCount != 0)
+                tempVec = (curPos - oldPos) / stepCount;
             else
                 tempVec = Vector3.zero;
 
             // One object is placed even when the ball has not moved, and more than max in one
             // frame overwrites the newest entries of this frame.
-            for (int i = 0; i <= tempInt; i++)
+            for (int i = 0; i <= stepCount; i++)
             {
                 enabledObjs[current] = true;
                 scalesObjs[current] = startSize;
@@ -153,16 +153,16 @@ public class SlimeRoad_ParticleFly : MonoBehaviour
             {
                 // Sideways drift follows a triangle wave with a period of 5 units in z, so trail
                 // objects sway side to side.
-                tempFloat2 = (objs[i].position.z * 0.4f) % 2;
+                swayPhase = (objs[i].position.z * 0.4f) % 2;
 
                 tempVec = objs[i].position;
-                if (tempFloat2 <= 1)
+                if (swayPhase <= 1)
                 {
-                    tempVec.x += ((tempFloat2 % 1) - 0.5f) * tempFloat;
+                    tempVec.x += ((swayPhase % 1) - 0.5f) * tempFloat;
                 }
                 else
                 {
-                    tempVec.x += ((1 - (tempFloat2 % 1)) - 0.5f) * tempFloat;
+                    tempVec.x += ((1 - (swayPhase % 1)) - 0.5f) * tempFloat;
                 }
                 objs[i].position = tempVec;
             }
