@@ -183,11 +183,11 @@ public class SlimeRoad_Ball : MonoBehaviour
 			// zeroed, then detached.
 			targetPosition2.SetParent (targetPosition.parent);
 			targetPosition2.position = targetPosition.position;
-			targetPosition2.transform.localPosition = new Vector3 (0, 0, targetPosition2.transform.localPosition.z);
+			targetPosition2.localPosition = new Vector3 (0, 0, targetPosition2.localPosition.z);
 			targetPosition2.rotation = curPart.transform.rotation;
 			// Camera goal sits 0.7 units behind the ball along the road and cameraPos.y above it.
-			ballCameraTargetPosition.position = new Vector3 ((targetPosition2.transform.position - targetPosition2.transform.forward * 0.7f).x, targetPosition2.transform.position.y + cameraPos.y, (targetPosition2.transform.position - targetPosition2.transform.forward * 0.7f).z);
-			ballCameraTargetPosition.transform.LookAt (targetPosition2.position);
+			ballCameraTargetPosition.position = new Vector3 ((targetPosition2.position - targetPosition2.forward * 0.7f).x, targetPosition2.position.y + cameraPos.y, (targetPosition2.position - targetPosition2.forward * 0.7f).z);
+			ballCameraTargetPosition.LookAt (targetPosition2.position);
 			targetPosition2.SetParent (null);
 		}
 
@@ -341,12 +341,12 @@ public class SlimeRoad_Ball : MonoBehaviour
 		// Camera
 		targetPosition2.SetParent (targetPosition.parent);
 		targetPosition2.position = targetPosition.position;
-		targetPosition2.transform.localPosition = new Vector3 (0, 0, targetPosition2.transform.localPosition.z);
+		targetPosition2.localPosition = new Vector3 (0, 0, targetPosition2.localPosition.z);
 		targetPosition2.rotation = curPart.transform.rotation;
 
-		ballCameraTargetPosition.position = new Vector3 ((targetPosition2.transform.position - targetPosition2.transform.forward * 0.7f).x, curPart.transform.position.y + cameraPos.y, (targetPosition2.transform.position - targetPosition2.transform.forward * 0.7f).z);
-		ballCameraTargetPosition.transform.LookAt (targetPosition2.position);
-		ballCameraTargetPosition.transform.rotation = Quaternion.Euler (ballCameraTargetPosition.transform.rotation.eulerAngles.x, ballCameraTargetPosition.transform.rotation.eulerAngles.y, curPart.transform.rotation.eulerAngles.z);
+		ballCameraTargetPosition.position = new Vector3 ((targetPosition2.position - targetPosition2.forward * 0.7f).x, curPart.transform.position.y + cameraPos.y, (targetPosition2.position - targetPosition2.forward * 0.7f).z);
+		ballCameraTargetPosition.LookAt (targetPosition2.position);
+		ballCameraTargetPosition.rotation = Quaternion.Euler (ballCameraTargetPosition.rotation.eulerAngles.x, ballCameraTargetPosition.rotation.eulerAngles.y, curPart.transform.rotation.eulerAngles.z);
 
 		ballCamera.transform.position = ballCameraTargetPosition.position;
 		ballCamera.transform.rotation = ballCameraTargetPosition.rotation;

@@ -630,8 +630,8 @@ public class SlimeRoad_Controller : MonoBehaviour
       obj = Instantiate(particleRingTakePrefab_Crystal); //SlimeRoad_Controller::308
     }
 
-    obj.transform.position = _ring.ringCenter.transform.position; //SlimeRoad_Controller::309
-    obj.transform.rotation = _ring.ringCenter.transform.rotation; //SlimeRoad_Controller::310
+    obj.transform.position = _ring.ringCenter.position; //SlimeRoad_Controller::309
+    obj.transform.rotation = _ring.ringCenter.rotation; //SlimeRoad_Controller::310
     Destroy(obj, 5f); //SlimeRoad_Controller::311
 
     if(_isGenerateReward) //SlimeRoad_Controller::312
@@ -720,7 +720,7 @@ public class SlimeRoad_Controller : MonoBehaviour
   #region ButtonsContainer
   public void ButtonsContainerSetActive(bool _active) //SlimeRoad_Controller::342
   {
-    buttonsContainer.gameObject.SetActive(_active); //SlimeRoad_Controller::343
+    buttonsContainer.SetActive(_active); //SlimeRoad_Controller::343
   }
   #endregion
 
@@ -728,8 +728,8 @@ public class SlimeRoad_Controller : MonoBehaviour
   public void OpenShopBalls()
   {
     selectBallsAndRoads.SetActive(true);
-    selectBalls.gameObject.SetActive(true);
-    selectRoads.gameObject.SetActive(false);
+    selectBalls.SetActive(true);
+    selectRoads.SetActive(false);
 
     ResetScrollView();
     StartCoroutine(ResetScrollView_Cor());
@@ -751,14 +751,14 @@ public class SlimeRoad_Controller : MonoBehaviour
   public void CloseShopBalls()
   {
     selectBallsAndRoads.SetActive(false);
-    selectBalls.gameObject.SetActive(false);
+    selectBalls.SetActive(false);
   }
 
   public void OpenShopRoads()
   {
     selectBallsAndRoads.SetActive(true);
-    selectBalls.gameObject.SetActive(false);
-    selectRoads.gameObject.SetActive(true);
+    selectBalls.SetActive(false);
+    selectRoads.SetActive(true);
 
     ResetScrollView();
     StartCoroutine(ResetScrollView_Cor());
@@ -766,7 +766,7 @@ public class SlimeRoad_Controller : MonoBehaviour
   public void CloseShopRoads()
   {
     selectBallsAndRoads.SetActive(false);
-    selectRoads.gameObject.SetActive(false);
+    selectRoads.SetActive(false);
   }
 
   public void CloseShops()

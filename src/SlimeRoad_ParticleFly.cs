@@ -178,8 +178,8 @@ public class SlimeRoad_ParticleFly : MonoBehaviour
         {
             // Resetting both positions keeps the first frame from filling the gap since the last
             // active position with a long streak.
-            oldPos = ballTr.transform.position;
-            curPos = ballTr.transform.position;
+            oldPos = ballTr.position;
+            curPos = ballTr.position;
         }
     }
 }
